@@ -85,7 +85,8 @@ namespace UnityEngine
         {
             var live = Engine.scene.Where(o => !o.destroyed).ToList();
             var boxes = live.SelectMany(o => o.components.OfType<BoxCollider>()).Where(c => c.enabled).ToList();
-            var walls = boxes.Where(c => c.rigidbody == null).ToList();
+            var moving = boxes.Select(c => c.rigidbody != null).ToList();
+            var walls = boxes.Where((c, i) => !moving[i]).ToList();
             foreach (var body in live.Where(o => o.GetComponent<CharacterJoint>() == null).SelectMany(o => o.components.OfType<Rigidbody>()))
             {
                 if (body.useGravity)
@@ -114,7 +115,6 @@ namespace UnityEngine
             }
 
             var now = new Dictionary<(BoxCollider, BoxCollider), ContactPoint>();
-            var moving = boxes.Select(c => c.rigidbody != null).ToList();
             for (var i = 0; i < boxes.Count; i++)
             {
                 for (var j = i + 1; j < boxes.Count; j++)
