@@ -98,7 +98,7 @@ public class GUIStuff : MonoBehaviour
             // gives digit 3.
             for (int i = 0; i < 8; i++)
             {
-                UVFunctions.SetUVByPixelSizes(new Vector2((int)((score % (divs * 10)) / divs), 0), new Vector2(48, 48), false, scoreNumbers[i].GetComponent<MeshFilter>().mesh, scoreNumbers[1].renderer.material.mainTexture);
+                UVFunctions.SetUVByPixelSizes(new Vector2((int)((score % (divs * 10)) / divs), 0), new Vector2(48, 48), false, scoreNumbers[i].GetComponent<MeshFilter>().mesh, scoreNumbers[i].renderer.material.mainTexture);
                 divs /= 10;
             }
             UVFunctions.SetUVByPixelSizes(new Vector2((int)score % 10, 0), new Vector2(48, 48), false, scoreNumbers[8].GetComponent<MeshFilter>().mesh, scoreNumbers[8].renderer.material.mainTexture);

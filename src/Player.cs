@@ -18,6 +18,7 @@ public class Player : MonoBehaviour
     Transform rifle;
     public bool alive = true;
     Vector3 shotDirection = Vector3.zero;
+    bool jumpPressed;
 
     void Awake()
     {
@@ -32,6 +33,12 @@ public class Player : MonoBehaviour
 
 	void Update ()
     {
+        // A press shows only in this frame's Update, which may come without a physics step, so
+        // FixedUpdate takes it from this flag.
+        if (Input.GetButtonDown("BUTTON2"))
+        {
+            jumpPressed = true;
+        }
         if( alive )
         {
             foreach( AI a in AIs ) 
@@ -85,10 +92,11 @@ public class Player : MonoBehaviour
                 // away.
                 rifle.transform.LookAt(transform.position + shotDirection * 10);
             }
-            if (Input.GetButtonDown("BUTTON2") && controls.isGrounded)
+            if (jumpPressed && controls.isGrounded)
             {
                 controls.Jump();
             }
+            jumpPressed = false;
             if (Input.GetButton("BUTTON") && controls.CanShot() && shotDirection != Vector3.zero)
             {
                 controls.Shot(shotDirection);

@@ -26,6 +26,7 @@ public class Spill : MonoBehaviour
     public void EnableBullet(Vector3 position, Vector3 velocity)
     {
         inUse = true;
+        timer = 2;
         rigidbody.useGravity = true;
         collider.enabled = true;
         rigidbody.position = position;

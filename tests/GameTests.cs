@@ -143,10 +143,12 @@ public class GameTests
         Run(10, "RIGHT");
         Assert.Equal(3, player.position.x, 2);
         Run(1, "BUTTON2");
+        Run(1);
         var rising = body.velocity.y;
         Assert.InRange(rising, 11, 12);
         Run(1, "BUTTON2");
-        Assert.Equal(rising - 0.5f - 9.81f * 0.02f, body.velocity.y, 3);
+        Run(1);
+        Assert.Equal(rising - 2 * (0.5f + 9.81f * 0.02f), body.velocity.y, 3);
         Run(100);
         Run(1, "LEFT");
         Run(25, "BUTTON");
