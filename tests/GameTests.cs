@@ -189,10 +189,11 @@ public class GameTests
     {
         Engine.Load("Game");
         Run(1);
-        Manager.NewDisappearingBullet(Vector3.up * 5, Vector3.right);
+        // Below the random platforms, which stand from y = 5 to 6.
+        Manager.NewDisappearingBullet(Vector3.up * 4, Vector3.right);
         var piece = Manager.disappearingBullets[0];
         Run(145);
-        Assert.True(piece.inUse && piece.transform.position.x > 0 && piece.transform.position.y < 5);
+        Assert.True(piece.inUse && piece.transform.position.x > 0 && piece.transform.position.y < 4);
         Run(7);
         Assert.False(piece.inUse);
         Assert.Equal(1000, piece.transform.position.x);
